@@ -1,0 +1,9 @@
+namespace ComicHTMLMaker2
+{
+    public enum ElementType
+    {
+        None,
+        Comic,
+        Menu,
+    }
+}
