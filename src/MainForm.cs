@@ -89,7 +89,6 @@ namespace ComicHTMLMaker2
             model.InfoMake += (depth, skip, e) =>
                 Log(new string(' ', depth * 2) + e.Name + (skip ? " skipped" : " written"));
             model.Write(element);
-            Log("Done.");
         }
 
         private void Log(string line)

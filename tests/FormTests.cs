@@ -49,8 +49,11 @@ namespace ComicHTMLMaker2.Tests
             string root = PageTests.Tree("1.jpg");
             try
             {
+                // A settings file of another version leaves the defaults.
+                File.WriteAllBytes(MainForm.SETTING_FILE, System.BitConverter.GetBytes(2));
                 using (var form = new MainForm(new string[0]))
                 {
+                    Assert.Equal(0, form.lateLimitBox.Value);
                     form.Show();
                     form.lateLimitBox.Value = 5;
                     form.immediateBox.Checked = true;
