@@ -12,8 +12,7 @@ namespace ComicHTMLMaker2
             write.WriteLine("<title>{0}</title>", WebUtility.HtmlEncode(data.Name));
             AssemblyUtil.LoadAndWrite(write, "ComicHTMLMaker2.src.style.txt");
             ElementSetting info = data.Setting;
-            // Non-short-circuit | is harmless here because both operands are plain bools.
-            if (info.LateFlag | info.ScrollSaveFlag)
+            if (info.LateFlag || info.ScrollSaveFlag)
             {
                 write.WriteLine("<script type=\"text/javascript\"><!--");
                 if (info.LateFlag)
@@ -36,7 +35,7 @@ namespace ComicHTMLMaker2
         {
             var info = data.Setting;
             bool bLate = info.LateFlag, bScroll = info.ScrollSaveFlag;
-            if (bLate | bScroll)
+            if (bLate || bScroll)
             {
                 write.Write(" onload=\"");
                 if (bLate) write.Write("startLoad();");
@@ -81,7 +80,7 @@ namespace ComicHTMLMaker2
                 p_sb.AppendLine("</div>");
                 next_prev_url = p_sb.ToString();
 
-                if (info.LateFlag | info.ScrollSaveFlag)
+                if (info.LateFlag || info.ScrollSaveFlag)
                 {
                     write.WriteLine("<script type=\"text/javascript\"></script>");
                     write.WriteLine("<noscript><strong>Javascriptを有効にしてください</strong></noscript>");
