@@ -54,25 +54,25 @@ namespace ComicHTMLMaker2
             var imgList = data.ImageFiles;
             var leafList = data.Leafs;
             var late = info.LateFlag;
-            var later = info.LateLimit;
+            var lateLimit = info.LateLimit;
             string next_prev_url;
             {
                 StringBuilder p_sb = new StringBuilder();
-                var got = new Element[] { data.Prev, data.Up, data.Next };
-                var pas = new string[] { "Prev", "Up", "Next" };
+                var links = new Element[] { data.Prev, data.Up, data.Next };
+                var labels = new string[] { "Prev", "Up", "Next" };
                 p_sb.AppendLine("<div class=\"linkDiv\">");
                 p_sb.AppendLine(" <ul>");
-                for (int i = 0; i < pas.Length; i++)
+                for (int i = 0; i < labels.Length; i++)
                 {
-                    var go = got[i];
-                    if (go != null)
+                    var link = links[i];
+                    if (link != null)
                     {
                         // Links are made relative from this page's file to the target page's file,
                         // so the pages still work when the whole tree is moved.
-                        Uri s = new Uri(Path.Combine(data.Location, data.FileName));
-                        Uri g = new Uri(Path.Combine(go.Location, go.FileName));
+                        Uri pageUri = new Uri(Path.Combine(data.Location, data.FileName));
+                        Uri linkUri = new Uri(Path.Combine(link.Location, link.FileName));
                         p_sb.AppendLine(string.Format("  <li><a href=\"{0}\">{1}</a></li>",
-                            WebUtility.HtmlEncode(s.MakeRelativeUri(g).ToString()), pas[i]));
+                            WebUtility.HtmlEncode(pageUri.MakeRelativeUri(linkUri).ToString()), labels[i]));
                     }
                     else p_sb.AppendLine("  <li>&nbsp;</li>");
                 }
@@ -101,7 +101,7 @@ namespace ComicHTMLMaker2
                     // for the script to fill in later. With LateLimit 3, img1 to img3 load at once
                     // and img4 on are left empty.
                     write.WriteLine("  <li><img id=\"img{0}\" alt=\"{1}\" src=\"{2}\"></li>",
-                        i + 1, imgName, late && later <= i ? "" : imgName);
+                        i + 1, imgName, late && lateLimit <= i ? "" : imgName);
                 }
 
                 write.WriteLine(" </ul>");
@@ -114,7 +114,7 @@ namespace ComicHTMLMaker2
                 write.WriteLine(" <ul class=\"menuList\">");
                 // Menu thumbnail ids continue after the image ids, so the delayed-loading limit
                 // applies across both lists as one sequence.
-                int limit = imgList.Length;
+                int idOffset = imgList.Length;
                 for (int i = 0; i < leafList.Length; i++)
                 {
                     var leaf = leafList[i];
@@ -129,8 +129,8 @@ namespace ComicHTMLMaker2
                                 "</a>" +
                                 "</li>",
                         WebUtility.HtmlEncode(leaf.Name), WebUtility.HtmlEncode(leaf.FileName),
-                        i + limit + 1,
-                        image, late && later <= i + limit ? "" : image);
+                        i + idOffset + 1,
+                        image, late && lateLimit <= i + idOffset ? "" : image);
                 }
 
                 write.WriteLine(" </ul>");
