@@ -36,19 +36,19 @@ namespace ComicHTMLMaker2
                     ArrayUtil.Process(
                         Directory.GetDirectories(tgtFile),
                         Path.GetFileName));
-            string[] fileFolder = Directory.GetFiles(tgtFile);
-            fileFolder = ArrayUtil.VersionSort(
+            string[] imageFiles = Directory.GetFiles(tgtFile);
+            imageFiles = ArrayUtil.VersionSort(
                            ArrayUtil.Process(
-                               ArrayUtil.FilterLine(fileFolder, IsComicImage),
+                               ArrayUtil.FilterLine(imageFiles, IsComicImage),
                                Path.GetFileName));
 
             Location = tgtFile;
             Name = Path.GetFileName(tgtFile);
             Setting = s;
-            ImageFiles = fileFolder;
+            ImageFiles = imageFiles;
             LeafFolders = leafFolder;
             if (leafFolder.Length == 0)
-                if (fileFolder.Length == 0) {
+                if (imageFiles.Length == 0) {
                     Type = ElementType.None;
                     FileName = null;
                 } else {
@@ -62,13 +62,13 @@ namespace ComicHTMLMaker2
             // An existing page is kept unless the folder changed after it. A folder with neither
             // subfolders nor images has no page and is never checked.
             if (Type != ElementType.None && File.Exists(Path.Combine(Location,FileName))) {
-                DateTime resetTime = Directory.GetLastWriteTime(Location);
-                DateTime lastTime = File.GetLastWriteTime(Path.Combine(Location, FileName));
+                DateTime folderTime = Directory.GetLastWriteTime(Location);
+                DateTime pageTime = File.GetLastWriteTime(Path.Combine(Location, FileName));
                 // One minute of slack: writing the page and the thumbnail into the folder can move
                 // the folder's time just past the page's own. Without the slack, each run would
                 // see the page as outdated.
-                lastTime = lastTime.AddMinutes(1);
-                _ShouldUpdateFile = resetTime > lastTime;
+                pageTime = pageTime.AddMinutes(1);
+                _ShouldUpdateFile = folderTime > pageTime;
             }
         }
 
@@ -99,34 +99,34 @@ namespace ComicHTMLMaker2
 
         public void CreateImage()
         {
-            string io = null;
-            string o = Path.Combine(Location, TITLE_IMG);
+            string source = null;
+            string target = Path.Combine(Location, TITLE_IMG);
             // A menu folder borrows the first image of the first child that has images. If no
-            // child has one, io stays null and the embedded placeholder is used.
+            // child has one, source stays null and the embedded placeholder is used.
             if (ImageFiles.Length == 0)
             {
                 foreach (var leaf in Leafs)
                     if (leaf.ImageFiles.Length != 0)
                     {
-                        io = Path.Combine(leaf.Location, leaf.ImageFiles[0]);
+                        source = Path.Combine(leaf.Location, leaf.ImageFiles[0]);
                         break;
                     }
             }
             else
             {
-                io = Path.Combine(Location, ImageFiles[0]);
+                source = Path.Combine(Location, ImageFiles[0]);
             }
 
             // The thumbnail is always 200 wide with the aspect kept by integer math: 800x1200
             // gives 200x300, and 1000x333 gives 200x66.
-            using (System.Drawing.Bitmap o2 = io != null ?
-            new System.Drawing.Bitmap(io)
+            using (System.Drawing.Bitmap sourceImage = source != null ?
+            new System.Drawing.Bitmap(source)
           : null)
-            using (System.Drawing.Bitmap o3 = o2 != null ?
-            new System.Drawing.Bitmap(o2, 200, o2.Height * 200 / o2.Width)
+            using (System.Drawing.Bitmap thumbnail = sourceImage != null ?
+            new System.Drawing.Bitmap(sourceImage, 200, sourceImage.Height * 200 / sourceImage.Width)
           : new System.Drawing.Bitmap(AssemblyUtil.Load("ComicHTMLMaker2.src.noimage.png")))
             {
-                o3.Save(o);
+                thumbnail.Save(target);
             }
         }
 
